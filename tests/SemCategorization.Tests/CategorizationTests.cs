@@ -1,0 +1,110 @@
+using System;
+using System.Collections;
+using System.IO;
+using Xunit;
+
+using Connet;
+using CYREZO.SemCategorization;
+
+namespace CYREZO.SemCategorization.Tests
+{
+	public class CategorizationTests
+	{
+		/// <summary>
+		/// sport {football {goal, striker}, tennis {racket, serve}} and economy {market, inflation, bank}
+		/// </summary>
+		private static Domain MakeDomain()
+		{
+			Domain dm		= new Domain();
+			KnowNode sport	= new KnowNode("sport");
+			KnowNode football	= sport.AddChild(new KnowNode("football"));
+			football.AddMember(new KnowNode("goal"));
+			football.AddMember(new KnowNode("striker"));
+			KnowNode tennis	= sport.AddChild(new KnowNode("tennis"));
+			tennis.AddMember(new KnowNode("racket"));
+			tennis.AddMember(new KnowNode("serve"));
+			KnowNode economy	= new KnowNode("economy");
+			economy.AddMember(new KnowNode("market"));
+			economy.AddMember(new KnowNode("inflation"));
+			economy.AddMember(new KnowNode("bank"));
+			dm.KnowTreeList.Add(sport);
+			dm.KnowTreeList.Add(economy);
+			return dm;
+		}
+
+		private static ArrayList Results(string text)
+		{
+			return new Categorization(MakeDomain(), new StringReader(text)).Results();
+		}
+
+		private static float WeightOf(ArrayList results, string name)
+		{
+			foreach(CItemOut item in results)
+				if(item.kn.Name == name)
+					return item.fWeight;
+			throw new Exception(name + " is not among the results");
+		}
+
+		[Fact]
+		public void Results_RanksTheCandidatesHighestFirst()
+		{
+			// economy: its members' ConWeights (1/2 each) over its 3 members; bank, inflation: 1 of 4 tokens
+			ArrayList results	= Results("INFLATION hits the bank");
+
+			Assert.Equal(3, results.Count);
+			Assert.Equal("economy", ((CItemOut)results[0]).kn.Name);
+			Assert.Equal(1f / 3, ((CItemOut)results[0]).fWeight, 5);
+			Assert.Equal(0.25f, WeightOf(results, "bank"), 5);
+			Assert.Equal(0.25f, WeightOf(results, "inflation"), 5);
+		}
+
+		[Fact]
+		public void Result_GivesTheTopNode()
+		{
+			Categorization cat	= new Categorization(MakeDomain(), new StringReader("The striker scored a goal, and the bank watched the market. Goal!"));
+
+			Assert.Equal("football", cat.Result().Name);
+		}
+
+		[Fact]
+		public void ReaderConstructor_UsesTheServersCurrentDomain()
+		{
+			Server.CurServer.CurDomain	= MakeDomain();
+
+			ArrayList results	= new Categorization(new StringReader("the bank and the market")).Results();
+
+			Assert.Equal("economy", ((CItemOut)results[0]).kn.Name);
+			Assert.Equal(1f / 3, ((CItemOut)results[0]).fWeight, 5);
+		}
+
+		[Fact]
+		public void Parent_IsPulledIn_MembersAveragedOverAll_SonsOverThoseFound()
+		{
+			// goal: 1 of 2 tokens; football: OR(1/2, goal's 1/2 over football's 2 members) = 0.625;
+			// sport: football's 0.625 over the one son found
+			ArrayList results	= Results("football goal");
+
+			Assert.Equal(3, results.Count);
+			Assert.Equal(0.5f, WeightOf(results, "goal"), 5);
+			Assert.Equal(0.625f, WeightOf(results, "football"), 5);
+			Assert.Equal(0.625f, WeightOf(results, "sport"), 5);
+		}
+
+		[Fact]
+		public void Punctuation_IsNotCounted_AndCaseIsIgnored()
+		{
+			ArrayList results	= Results("GOAL, goal!");
+
+			Assert.Equal("goal", ((CItemOut)results[0]).kn.Name);
+			Assert.Equal(1f, ((CItemOut)results[0]).fWeight, 5);
+		}
+
+		[Fact]
+		public void Result_Throws_WhenTheTextNamesNoConcept()
+		{
+			Categorization cat	= new Categorization(MakeDomain(), new StringReader("nothing here"));
+
+			Assert.Throws<ArgumentOutOfRangeException>(() => cat.Result());
+		}
+	}
+}
