@@ -162,15 +162,15 @@ namespace CYREZO.SemCategorization
                 m_arrTagNodes.RemoveAt(0);
                 m_arrTagNodesTimes.RemoveAt(0);
 				
-                // Only one level is walked up per node. A parent added here is never looked at
-                // again for its own parent, because it does not pass through the tag list.
+                // Only one level is walked up per node. A parent that was never tagged is not looked
+                // at again for its own parent, because it does not pass through the tag list.
                 if(kn.Parent != null)
                 {
                     if(!m_arrCandiNodes.Contains(kn.Parent))
                     {
                         // A parent still waiting in the tag list is taken over now with its own
-                        // count and then removed from that list. This way it is not added a second
-                        // time when the loop would reach it.
+                        // count, which is then zeroed in that list. This way it is not counted a
+                        // second time when the loop reaches it, and its own parent is still pulled in.
                         if(!m_arrTagNodes.Contains(kn.Parent))
                         {
                             m_arrCandiNodes.Add(kn.Parent);
@@ -219,8 +219,7 @@ namespace CYREZO.SemCategorization
                                 m_arrCandiNodeSons.Add(new ArrayList());
                             }
 							
-                            m_arrTagNodes.RemoveAt(index);
-                            m_arrTagNodesTimes.RemoveAt(index);
+                            m_arrTagNodesTimes[index]	= 0;
                         }
                     }
                     else

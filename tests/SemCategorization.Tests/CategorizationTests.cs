@@ -81,13 +81,16 @@ namespace CYREZO.SemCategorization.Tests
 		public void Parent_IsPulledIn_MembersAveragedOverAll_SonsOverThoseFound()
 		{
 			// goal: 1 of 2 tokens; football: OR(1/2, goal's 1/2 over football's 2 members) = 0.625;
-			// sport: football's 0.625 over the one son found
-			ArrayList results	= Results("football goal");
+			// sport: football's 0.625 over the one son found; the words' order makes no difference
+			foreach(string text in new string[] {"football goal", "goal football"})
+			{
+				ArrayList results	= Results(text);
 
-			Assert.Equal(3, results.Count);
-			Assert.Equal(0.5f, WeightOf(results, "goal"), 5);
-			Assert.Equal(0.625f, WeightOf(results, "football"), 5);
-			Assert.Equal(0.625f, WeightOf(results, "sport"), 5);
+				Assert.Equal(3, results.Count);
+				Assert.Equal(0.5f, WeightOf(results, "goal"), 5);
+				Assert.Equal(0.625f, WeightOf(results, "football"), 5);
+				Assert.Equal(0.625f, WeightOf(results, "sport"), 5);
+			}
 		}
 
 		[Fact]
