@@ -96,7 +96,12 @@ namespace CYREZO.SemCategorization
         /// <returns> array of CItemOut objects</returns>
 		public ArrayList Results()
 		{			
-			TextCategorize();				
+			// The reader is consumed by the first categorization, so its results are kept.
+			if(!accomplished)
+			{
+				TextCategorize();
+				accomplished = true;
+			}
 			return m_arrResults;
 		}
         /// <summary>
@@ -104,8 +109,8 @@ namespace CYREZO.SemCategorization
         /// </summary>
         public KnowNode  Result()
         {
-            // Runs the full categorization again. Indexing [0] throws when the text produced no
-            // candidate concepts.
+            // Categorizes the text unless Results() already did. Indexing [0] throws when the text
+            // produced no candidate concepts.
             Results();
             return ((CItemOut)m_arrResults[0]).kn;
         }
@@ -117,8 +122,7 @@ namespace CYREZO.SemCategorization
         /// </summary>
         private void TextCategorize()
         {
-            // Every call rebuilds all state from the reader. The reader is consumed, so a second
-            // call on the same stream sees whatever text is left.
+            // Rebuilds all state from the reader.
             Clear();
 			
             TokenStream ts = new TokenStream(m_Domain, m_Reader);

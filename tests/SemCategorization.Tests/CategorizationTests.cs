@@ -103,6 +103,15 @@ namespace CYREZO.SemCategorization.Tests
 		}
 
 		[Fact]
+		public void Result_AfterResults_KeepsTheTextsCategories()
+		{
+			Categorization cat	= new Categorization(MakeDomain(), new StringReader("INFLATION hits the bank"));
+
+			Assert.Equal(3, cat.Results().Count);
+			Assert.Equal("economy", cat.Result().Name);
+		}
+
+		[Fact]
 		public void Result_Throws_WhenTheTextNamesNoConcept()
 		{
 			Categorization cat	= new Categorization(MakeDomain(), new StringReader("nothing here"));
