@@ -16,6 +16,17 @@ namespace CYREZO.SemCategorization.Example
 	{
 		public static void Main(string[] args)
 		{
+			Server.CurServer.CurDomain	= MakeDomain();
+
+			TextReader reader	= args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+			foreach(CItemOut item in new Categorization(reader).Results())
+				Console.WriteLine(item.kn.Name + "\t" + item.fWeight.ToString(CultureInfo.InvariantCulture));
+		}
+		/// <summary>
+		/// sport {football {goal, striker}, tennis {racket, serve}} and economy {market, inflation, bank}
+		/// </summary>
+		public static Domain MakeDomain()
+		{
 			Domain dm			= new Domain();
 			KnowNode sport		= new KnowNode("sport");
 			KnowNode football	= sport.AddChild(new KnowNode("football"));
@@ -30,11 +41,7 @@ namespace CYREZO.SemCategorization.Example
 			economy.AddMember(new KnowNode("bank"));
 			dm.KnowTreeList.Add(sport);
 			dm.KnowTreeList.Add(economy);
-			Server.CurServer.CurDomain	= dm;
-
-			TextReader reader	= args.Length > 0 ? new StreamReader(args[0]) : Console.In;
-			foreach(CItemOut item in new Categorization(reader).Results())
-				Console.WriteLine(item.kn.Name + "\t" + item.fWeight.ToString(CultureInfo.InvariantCulture));
+			return dm;
 		}
 	}
 }

@@ -5,36 +5,15 @@ using Xunit;
 
 using Connet;
 using CYREZO.SemCategorization;
+using CYREZO.SemCategorization.Example;
 
 namespace CYREZO.SemCategorization.Tests
 {
 	public class CategorizationTests
 	{
-		/// <summary>
-		/// sport {football {goal, striker}, tennis {racket, serve}} and economy {market, inflation, bank}
-		/// </summary>
-		private static Domain MakeDomain()
-		{
-			Domain dm		= new Domain();
-			KnowNode sport	= new KnowNode("sport");
-			KnowNode football	= sport.AddChild(new KnowNode("football"));
-			football.AddMember(new KnowNode("goal"));
-			football.AddMember(new KnowNode("striker"));
-			KnowNode tennis	= sport.AddChild(new KnowNode("tennis"));
-			tennis.AddMember(new KnowNode("racket"));
-			tennis.AddMember(new KnowNode("serve"));
-			KnowNode economy	= new KnowNode("economy");
-			economy.AddMember(new KnowNode("market"));
-			economy.AddMember(new KnowNode("inflation"));
-			economy.AddMember(new KnowNode("bank"));
-			dm.KnowTreeList.Add(sport);
-			dm.KnowTreeList.Add(economy);
-			return dm;
-		}
-
 		private static ArrayList Results(string text)
 		{
-			return new Categorization(MakeDomain(), new StringReader(text)).Results();
+			return new Categorization(Program.MakeDomain(), new StringReader(text)).Results();
 		}
 
 		private static float WeightOf(ArrayList results, string name)
@@ -61,7 +40,7 @@ namespace CYREZO.SemCategorization.Tests
 		[Fact]
 		public void Result_GivesTheTopNode()
 		{
-			Categorization cat	= new Categorization(MakeDomain(), new StringReader("The striker scored a goal, and the bank watched the market. Goal!"));
+			Categorization cat	= new Categorization(Program.MakeDomain(), new StringReader("The striker scored a goal, and the bank watched the market. Goal!"));
 
 			Assert.Equal("football", cat.Result().Name);
 		}
@@ -69,7 +48,7 @@ namespace CYREZO.SemCategorization.Tests
 		[Fact]
 		public void ReaderConstructor_UsesTheServersCurrentDomain()
 		{
-			Server.CurServer.CurDomain	= MakeDomain();
+			Server.CurServer.CurDomain	= Program.MakeDomain();
 
 			ArrayList results	= new Categorization(new StringReader("the bank and the market")).Results();
 
@@ -105,7 +84,7 @@ namespace CYREZO.SemCategorization.Tests
 		[Fact]
 		public void Result_AfterResults_KeepsTheTextsCategories()
 		{
-			Categorization cat	= new Categorization(MakeDomain(), new StringReader("INFLATION hits the bank"));
+			Categorization cat	= new Categorization(Program.MakeDomain(), new StringReader("INFLATION hits the bank"));
 
 			Assert.Equal(3, cat.Results().Count);
 			Assert.Equal("economy", cat.Result().Name);
@@ -114,7 +93,7 @@ namespace CYREZO.SemCategorization.Tests
 		[Fact]
 		public void Result_Throws_WhenTheTextNamesNoConcept()
 		{
-			Categorization cat	= new Categorization(MakeDomain(), new StringReader("nothing here"));
+			Categorization cat	= new Categorization(Program.MakeDomain(), new StringReader("nothing here"));
 
 			Assert.Throws<ArgumentOutOfRangeException>(() => cat.Result());
 		}
