@@ -1,7 +1,6 @@
 // A small working stand-in for the Connet knowledge network, which cannot be had here.
 // It holds only what the categorizer and its tagger call: knowledge nodes in trees, a domain
 // with its tree roots, and the server's current domain.
-using System;
 using System.Collections;
 
 namespace Connet
