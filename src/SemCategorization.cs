@@ -109,9 +109,10 @@ namespace CYREZO.SemCategorization
         /// </summary>
         public KnowNode  Result()
         {
-            // Categorizes the text unless Results() already did. Indexing [0] throws when the text
-            // produced no candidate concepts.
-            Results();
+            // Categorizes the text unless Results() already did. A text with no candidate
+            // concepts has no top node.
+            if(Results().Count == 0)
+                return null;
             return ((CItemOut)m_arrResults[0]).kn;
         }
 		

@@ -91,11 +91,11 @@ namespace CYREZO.SemCategorization.Tests
 		}
 
 		[Fact]
-		public void Result_Throws_WhenTheTextNamesNoConcept()
+		public void Result_IsNull_WhenTheTextNamesNoConcept()
 		{
 			Categorization cat	= new Categorization(Program.MakeDomain(), new StringReader("nothing here"));
 
-			Assert.Throws<ArgumentOutOfRangeException>(() => cat.Result());
+			Assert.Null(cat.Result());
 		}
 	}
 }
