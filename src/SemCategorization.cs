@@ -13,8 +13,7 @@ namespace CYREZO.SemCategorization
     public class CateToken
     {		
         /// <summary>
-        /// These fields are never assigned by the shown code, so Node is null and Score is 0 after
-        /// construction.
+        /// These fields are never assigned, so Node is null and Score is 0 after construction.
         /// </summary>
         private KnowNode _Node;
         private float    _Score;
