@@ -275,8 +275,8 @@ namespace CYREZO.SemCategorization
             {
                 float infl		= (float) (int)m_arrCandiNodeTimes[index] / (float) nTokens;
                 float conf		= (float) (int)m_arrCandiNodeTimes[index] / (float) nConcepts;
-                float mems		= (float) 0;
-                float sons		= (float) 0;
+                float mems		= 0;
+                float sons		= 0;
 				
                 if(0 < ((ArrayList)m_arrCandiNodeMems[index]).Count)
                 {
@@ -293,7 +293,7 @@ namespace CYREZO.SemCategorization
                     }
                     // Divides by the node's full Member count, not by the members found in the
                     // text, so members that were never tagged pull the average down.
-                    mems		/=(float) ((KnowNode)m_arrCandiNodes[index]).Member.Count;
+                    mems		/=(float) kn.Member.Count;
                 }
 				
                 if(0 < ((ArrayList)m_arrCandiNodeSons[index]).Count)
@@ -345,7 +345,7 @@ namespace CYREZO.SemCategorization
         /// </summary>
         private void TagStatistic(TokenStream ts)
         {
-            Token token	= new Token();
+            Token token;
             while((token = ts.Next()) != null)
             {
                 if(token.Ispunctuation)
@@ -360,10 +360,10 @@ namespace CYREZO.SemCategorization
                     nConcepts	+= token.NodeSerial.Count;
                     for(int i = 0; i< token.NodeSerial.Count; i++)
                     {
-                        int index = m_arrTagNodes.IndexOf((KnowNode)token.NodeSerial[i]);
+                        int index = m_arrTagNodes.IndexOf(token.NodeSerial[i]);
                         if(index < 0)
                         {
-                            m_arrTagNodes.Add((KnowNode)token.NodeSerial[i]);
+                            m_arrTagNodes.Add(token.NodeSerial[i]);
                             m_arrTagNodesTimes.Add(1);	
                         }
                         else
